@@ -237,8 +237,11 @@ namespace SeltaVel
                             // Items fill slots from the back: with 3 items the first goes to slot
                             // 2, the second to slot 1 and the third to slot 0.
                             var itemIndex = (someCount - l);
-                           
-                            checkSlot(shelfSlots[itemIndex], Item.m_dropPrefab.name, itemIndex);
+                            // An item beyond the trough's slots is not shown.
+                            if (itemIndex < shelfSlots.Count && itemIndex < activePotions.Length)
+                            {
+                                checkSlot(shelfSlots[itemIndex], Item.m_dropPrefab.name, itemIndex);
+                            }
                             
                             l++;
                         }

@@ -46,5 +46,8 @@ public class PluginTests : IDisposable
 
         items.RemoveAt(0);
         Assert.Equal(new[] { "Carrot", null, null }, Host.Tick(trough));
+
+        items.AddRange(new[] { "Turnip", "Barley" }.Select(x => Host.Drop(x).m_itemData));
+        Assert.Equal(new[] { "Barley", "Turnip", "Carrot" }, Host.Tick(trough));
     }
 }
