@@ -88,7 +88,7 @@ namespace SeltaVel
         // Harmony orders this prefix ahead of the listed plugin's patch on the same method.
         [HarmonyBefore(new string[] { "aedenthorn.AutoFeed" })]
         [HarmonyPatch(typeof(ZNetScene), "Awake")]
-        public static class ZNetScene_Awake_Path
+        public static class ZNetScene_Awake_Patch
         {
 
 
