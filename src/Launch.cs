@@ -8,7 +8,7 @@ using System.Reflection;
 namespace SeltaVel
 {
     [BepInPlugin(PluginGUID, PluginName, PluginVersion)]
-    [HarmonyBefore(new string[] { "aedenthorn.AutoFeed" })]
+    [HarmonyBefore("aedenthorn.AutoFeed")]
     public class Launch : BaseUnityPlugin
     {
        
@@ -86,7 +86,7 @@ namespace SeltaVel
 
 
         // Harmony orders this prefix ahead of the listed plugin's patch on the same method.
-        [HarmonyBefore(new string[] { "aedenthorn.AutoFeed" })]
+        [HarmonyBefore("aedenthorn.AutoFeed")]
         [HarmonyPatch(typeof(ZNetScene), "Awake")]
         public static class ZNetScene_Awake_Patch
         {
