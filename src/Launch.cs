@@ -122,11 +122,11 @@ namespace SeltaVel
                 req1.m_amount = 2; //cost 2 bronze nail
                 // Deconstructing the trough gives these resources back.
                 req1.m_recover = true;
-                req1.m_resItem = __instance.m_prefabs.Find(x => x.name == ("BronzeNails")).GetComponent<ItemDrop>();
+                req1.m_resItem = __instance.m_prefabs.Find(x => x.name == "BronzeNails").GetComponent<ItemDrop>();
                 Piece.Requirement req2 = new Piece.Requirement(); //the same as the first - 2 times to set the whole cost in 2bronze nail and 4 wood
                 req2.m_amount = 4;
                 req2.m_recover = true;
-                req2.m_resItem = __instance.m_prefabs.Find(x => x.name == ("Wood")).GetComponent<ItemDrop>();
+                req2.m_resItem = __instance.m_prefabs.Find(x => x.name == "Wood").GetComponent<ItemDrop>();
                 requirements.Add(req1);
 
 
