@@ -212,9 +212,8 @@ namespace SeltaVel
                 }
                 if (inventory != null)
                 {
-                    List<ItemDrop.ItemData> Allitems = new List<ItemDrop.ItemData>();
-                    Allitems = inventory.GetAllItems();
-                    var someCount = Allitems.Count();
+                    List<ItemDrop.ItemData> allItems = inventory.GetAllItems();
+                    var itemCount = allItems.Count;
 
                     // Every shown model is hidden each tick before the current items are matched
                     // again, so a slot that was just emptied does not keep its model.
@@ -227,20 +226,20 @@ namespace SeltaVel
                         }
                     }
 
-                    if (someCount > 0)
+                    if (itemCount > 0)
                     {
                     
                         int l = 1;
-                        foreach (ItemDrop.ItemData Item in Allitems)
+                        foreach (ItemDrop.ItemData item in allItems)
                         {
                           
                             // Items fill slots from the back: with 3 items the first goes to slot
                             // 2, the second to slot 1 and the third to slot 0.
-                            var itemIndex = (someCount - l);
+                            var itemIndex = itemCount - l;
                             // An item beyond the trough's slots is not shown.
                             if (itemIndex < shelfSlots.Count && itemIndex < activePotions.Length)
                             {
-                                checkSlot(shelfSlots[itemIndex], Item.m_dropPrefab.name, itemIndex);
+                                checkSlot(shelfSlots[itemIndex], item.m_dropPrefab.name, itemIndex);
                             }
                             
                             l++;
