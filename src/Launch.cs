@@ -136,10 +136,10 @@ namespace SeltaVel
 
                 // The hammer's piece table is looked up on every scene Awake, so the trough is
                 // added to it only if no piece of that name is there yet.
-                GameObject tableExistCheck = pieceTable.m_pieces.Find(x=> x.name == animalTrough.name);
+                GameObject existingPiece = pieceTable.m_pieces.Find(x=> x.name == animalTrough.name);
 
                 __instance.m_prefabs.Add(animalTrough);
-                if (tableExistCheck == null)
+                if (existingPiece == null)
                 {
                     pieceTable.m_pieces.Add(animalTrough);
                     return;
